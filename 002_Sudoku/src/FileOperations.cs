@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Text;
+
+using Sudoku.Enums;
+
+namespace Sudoku
+{
+	public class FileOperations
+	{
+		public PuzzleStruct ReadPuzzleFromFile(string strFilename)
+		{
+			PuzzleStruct puzzle = new PuzzleStruct();
+			puzzle.Reset();
+
+			//	if this is an sfs file open, store its contents, otherwise store as plain text
+
+			if (strFilename.ToUpper().EndsWith("SFS"))
+			{
+				FileStream fstream = new FileStream(strFilename, FileMode.Open);
+				MemoryStream mstream = new MemoryStream((int)fstream.Length);
+				BinaryReader reader = new BinaryReader(fstream);
+
+				byte [] buffer = reader.ReadBytes((int)fstream.Length);
+
+				mstream.Write(buffer, 0, (int)fstream.Length);
+
+				SudokuConversion conv = new SudokuConversion();
+			
+				puzzle = conv.ConvertFromBinaryStream (mstream);
+
+				fstream.Close();
+				mstream.Close();
+				reader.Close();
+			}
+			else
+			{
+				StreamReader sr = File.OpenText(strFilename);
+				StringBuilder strBuf = new StringBuilder();
+				string buffer = null;
+
+				while ((buffer = sr.ReadLine()) != null)
+				{
+					strBuf.Append(buffer);
+				}
+
+				sr.Close();
+
+				SudokuConversion conv = new SudokuConversion();
+				conv.ConvertFromString(strBuf.ToString(), out puzzle.StartingGrid);
+
+				if (IsGridValid(puzzle.StartingGrid))
+				{
+					Array.Copy(puzzle.StartingGrid, puzzle.Grid, puzzle.StartingGrid.Length);
+					puzzle.BlockCells();
+				}
+				else
+				{
+					puzzle.PuzzleMode = PuzzleModes.Invalid;
+				}
+			}
+			return puzzle;
+		}
+
+		public void SavePuzzleToFile(string strFilename, PuzzleStruct puzzle, FileMode mode)
+		{
+			MemoryStream mstream = new MemoryStream();
+			FileStream fstream = null;
+			
+			fstream = new FileStream (strFilename, mode);
+
+			SudokuConversion conv = new SudokuConversion();
+			mstream = conv.ConvertToBinaryStream(puzzle);
+			mstream.WriteTo(fstream);
+
+			fstream.Flush();
+			fstream.Close();
+			fstream = null;
+		}
+
+		private bool IsGridValid(int[,] puzzle)
+		{
+			int col = 0;
+			int row = 0;
+			int block = 0;
+			int errors = 0;
+			for (int y = 0; y < 9; y++)
+			{
+				for (int x = 0; x < 9; x++)
+				{
+					int currNum = puzzle[x,y];
+					if (currNum != 0)
+					{
+						col = 0;
+						row = 0;
+						block = 0;
+						for (int n = 0; n < 9; n++)
+						{
+							if (puzzle[n,y] == currNum)
+								col++;
+
+							if (puzzle[x,n] == currNum)
+								row++;
+						}
+					
+						for (int s = x / 3 * 3; s < x / 3 * 3 + 3; s++)
+						{
+							for (int t = y / 3 * 3; t < y / 3 * 3 + 3; t++)
+							{
+								if (puzzle[s,t] == currNum)
+									block++;
+							}
+						}
+
+						if (col > 1 || row > 1 || block > 1)
+							errors++;
+
+					}
+				}
+			}
+
+			return (errors == 0);
+		}
+	}
+}
