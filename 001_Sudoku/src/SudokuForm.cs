@@ -372,10 +372,10 @@ namespace Sudoku
 			// 
 			// sudokuGrid1
 			// 
-			this.sudokuGrid1.ActiveCellState = Sudoku.Enums.CellStatus.None;
+			this.sudokuGrid1.ActiveCellState = Sudoku.Enums.CellStatus.Normal;
 			this.sudokuGrid1.ActiveCellValue = 0;
 			this.sudokuGrid1.GridColor = System.Drawing.Color.Azure;
-			this.sudokuGrid1.GridMode = Sudoku.Enums.GridModes.ModeGridFinished;
+			this.sudokuGrid1.GridMode = Sudoku.Enums.GridModes.NoGameMode;
 			this.sudokuGrid1.Location = new System.Drawing.Point(40, 48);
 			this.sudokuGrid1.Name = "sudokuGrid1";
 			this.sudokuGrid1.Size = new System.Drawing.Size(448, 296);
@@ -425,7 +425,7 @@ namespace Sudoku
 
 			this.Text = APPLICATION_TITLE;
 
-			this.sudokuGrid1.GridMode = GridModes.ModeGridFinished;
+			this.sudokuGrid1.GridMode = GridModes.NoGameMode;
 
 			this.sudokuMessage1.Message = MessagesEnum.Startup;
 
@@ -503,7 +503,7 @@ namespace Sudoku
 			else if ((mnu.Equals(this.mnuNew)))  
 			{
 				// 1. switch to generating preventing the user from solving the grid while it is being computed
-				this.sudokuGrid1.GridMode = GridModes.ModeWaitForGeneratedPuzzle;
+				this.sudokuGrid1.GridMode = GridModes.InitializationMode;
 				// 2. give some indication that the application is generating/solving a puzzle to the user
 				this.sudokuMessage1.Message = MessagesEnum.GeneratingPuzzle;
 				// make sure the puzzle was reset
@@ -537,7 +537,7 @@ namespace Sudoku
 					FileOperations FileFormats = new FileOperations();
 					puzzle = FileFormats.ReadPuzzleFromFile(s);
 
-					if( puzzle.PuzzleMode == PuzzleModes.ModeSavedGame)
+					if( puzzle.PuzzleMode == PuzzleModes.Valid)
 						sudokuEnvironment.LastSavedGame = s;
 				}
 			}
@@ -591,7 +591,7 @@ namespace Sudoku
 			{
 				this.sudokuMessage1.Message = MessagesEnum.None;
 				// switch back to edit mode
-				this.sudokuGrid1.GridMode = GridModes.ModeGridEditable;
+				this.sudokuGrid1.GridMode = GridModes.EditingMode;
 				// load the display with the new matrix
 				this.sudokuGrid1.SetGrid(puzzle.Grid, puzzle.StatusGrid);
 				// give the focus back to the grid so that the user can start editing
@@ -682,7 +682,7 @@ namespace Sudoku
 					if ((this.sudokuGrid1.UserCanChangeCell(sudokuGrid1.GetActiveCell()))) 
 					{  
 						// set the cell as answered through the hint procedure
-						puzzle.StatusGrid[sudokuGrid1.GetActiveCell().X, sudokuGrid1.GetActiveCell().Y] = CellStatus.AnsweredHint;
+						puzzle.StatusGrid[sudokuGrid1.GetActiveCell().X, sudokuGrid1.GetActiveCell().Y] = CellStatus.Solved;
 						// get the answer from solution grid
 						puzzle.Grid[sudokuGrid1.GetActiveCell().X, sudokuGrid1.GetActiveCell().Y] = puzzle.SolutionGrid[sudokuGrid1.GetActiveCell().X, sudokuGrid1.GetActiveCell().Y];
 
@@ -804,10 +804,10 @@ namespace Sudoku
 		/// </summary>
 		private void sudokuGrid1_GridModeChanged(object sender, SudokuGrid.GridModeChangedEventArgs gmce)
 		{
-			this.mnuSave.Enabled = (gmce.ChangingTo == GridModes.ModeGridEditable)? true:false;
-			this.mnuCopy.Enabled = (gmce.ChangingTo == GridModes.ModeGridEditable)? true:false;
-			this.mnuHint.Enabled = (gmce.ChangingTo == GridModes.ModeGridEditable)? true:false;
-			this.mnuSolve.Enabled = (gmce.ChangingTo == GridModes.ModeGridEditable)? true:false;		
+			this.mnuSave.Enabled = (gmce.ChangingTo == GridModes.EditingMode)? true:false;
+			this.mnuCopy.Enabled = (gmce.ChangingTo == GridModes.EditingMode)? true:false;
+			this.mnuHint.Enabled = (gmce.ChangingTo == GridModes.EditingMode)? true:false;
+			this.mnuSolve.Enabled = (gmce.ChangingTo == GridModes.EditingMode)? true:false;		
 		}
 
 		/// <summary>
@@ -830,7 +830,7 @@ namespace Sudoku
 		private void sudokuGrid1_GridEvent(object sender, SudokuGrid.GridEventArgs e)
 		{
 			// cell was clicked
-			if( e.Event == EventsEnum.EventCellClick)
+			if( e.Event == EventsEnum.CellHinted)
 			{
 				this.sudokuGrid1.UpdateCells(new Point(e.CellX, e.CellY));
 			}
@@ -843,7 +843,7 @@ namespace Sudoku
 				}
 
 				// cell value was changed
-				if( e.Event == EventsEnum.EventCellValueChanged)
+				if( e.Event == EventsEnum.CellValueChanged)
 				{
 					puzzle.Grid[e.CellX, e.CellY] = e.CurrentValue;
 					// redraw the cells of the grid
@@ -852,7 +852,7 @@ namespace Sudoku
 				else
 				{
 					// cell edit was requested
-					if( e.Event == EventsEnum.EventCellEditRequested)
+					if( e.Event == EventsEnum.CellContextMenuInvoked)
 					{
 						//get active cell
 						this.sudokuGrid1.GetActiveCell();
@@ -886,7 +886,7 @@ namespace Sudoku
 
 			// when the grid is in edit mode and completely filled,
 			// check if user solved the puzzle correctly
-			if( this.sudokuGrid1.GridMode == GridModes.ModeGridEditable && 
+			if( this.sudokuGrid1.GridMode == GridModes.EditingMode && 
 				puzzle.GetBlankCellsCount() == 0 )
 			{
 				if(!(SudokuValidations.IsGridValid(puzzle.Grid)))
@@ -894,7 +894,7 @@ namespace Sudoku
 				else
 				{
 					sudokuMessage1.Message = MessagesEnum.SolvedSuccessfully;
-					this.sudokuGrid1.GridMode = GridModes.ModeGridFinished;
+					this.sudokuGrid1.GridMode = GridModes.NoGameMode;
 				}
 			}
 		}
@@ -1088,7 +1088,7 @@ namespace Sudoku
 			{
 				this.sudokuMessage1.Message = MessagesEnum.None;
 				// switch to solution grid show
-				this.sudokuGrid1.GridMode = GridModes.ModeGridShowSolution;
+				this.sudokuGrid1.GridMode = GridModes.DisplaySolutionMode;
 				this.Refresh();
 			}
 		}
