@@ -544,7 +544,7 @@ namespace Sudoku
 			else if( mnu.Equals(this.mnuLoadFromClipboard) )
 			{
 				// check if data in the clipboard is in text format
-				if( System.Windows.Forms.Clipboard.GetDataObject().GetDataPresent(System.Windows.Forms.DataFormats.Text))
+				if( System.Windows.Forms.Clipboard.ContainsText())
 				{
 					// get the data from the clipboard
 					str = System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text).ToString();
@@ -618,7 +618,7 @@ namespace Sudoku
 			string clip=String.Empty;
 
 			// check if data in the clipboard is in text format
-			if( System.Windows.Forms.Clipboard.GetDataObject().GetDataPresent(System.Windows.Forms.DataFormats.Text))
+			if( System.Windows.Forms.Clipboard.ContainsText())
 			{
 				// get the data from the clipboard
 				clip = System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text).ToString();
