@@ -930,6 +930,8 @@ namespace Sudoku
 				{
 					sudokuMessage1.Message = MessagesEnum.ExitHelp;
 					sudokuGrid1.Visible = false;
+					// the strip takes the ESC key
+					sudokuMessage1.Focus();
 				}
 				else
 				{
