@@ -4,7 +4,6 @@ using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -12,30 +11,7 @@ namespace Sudoku
 {
 	public class SudokuConversion
 	{
-		const int SRCCOPY = 0x00CC0020;
-
 		#region helper stuff
-
-		[DllImport("gdi32.dll")]
-		static extern IntPtr CreateCompatibleDC(IntPtr hdc);
-		[DllImport("gdi32.dll")]
-		static extern IntPtr CreateCompatibleBitmap(IntPtr hdc, int nWidth, int nHeight);
-		[DllImport("gdi32.dll")]
-		static extern IntPtr DeleteDC(IntPtr hDc);
-		[DllImport("gdi32.dll")]
-		static extern IntPtr DeleteObject(IntPtr hDc);
-		[DllImport("gdi32.dll")]
-		static extern bool BitBlt(IntPtr hdcDest,
-		int xDest, int yDest, int wDest, int hDest,
-		IntPtr hdcSource, int xSrc, int ySrc, int RasterOp);
-		[DllImport("user32.dll", CallingConvention = CallingConvention.Winapi)]
-		static extern IntPtr GetDC(IntPtr ptr);
-		[DllImport("user32.dll")]
-		static extern IntPtr GetWindowDC(int ptr);
-		[DllImport("user32.dll")]
-		static extern IntPtr ReleaseDC(IntPtr hWnd, IntPtr hDc);
-		[DllImport("gdi32.dll")]
-		static extern IntPtr SelectObject(IntPtr hdc, IntPtr bmp);
 
 		private sealed class PuzzleBinder : SerializationBinder
 		{
@@ -73,29 +49,9 @@ namespace Sudoku
 
 		public Bitmap GetPuzzleAsBitmap(SudokuGrid sudokugrid)
 		{
-			Bitmap bitmap = null;
-			IntPtr bmHandle;
-			int nWidth = sudokugrid.Width;
-			int nHeight = sudokugrid.Height;
-
-			IntPtr myDC = GetDC(sudokugrid.Handle);
-			bmHandle = CreateCompatibleBitmap(myDC, nWidth, nHeight);
-			IntPtr dstDC = CreateCompatibleDC(myDC);
-			if (bmHandle != IntPtr.Zero)
-			{
-				IntPtr pOld = SelectObject(dstDC, bmHandle);
-				BitBlt(dstDC, 0, 0, nWidth, nHeight, myDC, 0, 0, SRCCOPY);
-				SelectObject(dstDC, pOld);
-				DeleteDC(dstDC);
-				ReleaseDC(sudokugrid.Handle, myDC);
-				bitmap = System.Drawing.Image.FromHbitmap(bmHandle);
-				DeleteObject(bmHandle);
-				GC.Collect();
-				return bitmap;
-			}
-			else
-				return null;
-
+			Bitmap bitmap = new Bitmap(sudokugrid.Width, sudokugrid.Height);
+			sudokugrid.DrawToBitmap(bitmap, new Rectangle(0, 0, sudokugrid.Width, sudokugrid.Height));
+			return bitmap;
 		}
 
 
