@@ -70,7 +70,11 @@ namespace Sudoku
 			fstream = new FileStream (strFilename, mode);
 
 			SudokuConversion conv = new SudokuConversion();
-			mstream = conv.ConvertToBinaryStream(puzzle);
+			//	if this is an sfs file store the whole game, otherwise the grid as plain text
+			if (strFilename.ToUpper().EndsWith("SFS"))
+				mstream = conv.ConvertToBinaryStream(puzzle);
+			else
+				mstream = new MemoryStream(Encoding.ASCII.GetBytes(conv.GetPuzzleAsString(puzzle.Grid)));
 			mstream.WriteTo(fstream);
 
 			fstream.Flush();
