@@ -168,7 +168,7 @@ namespace Sudoku
 			return (CellFormatting[x, y] != Sudoku.Enums.CellStatus.Blocked) &&
 				(CellFormatting[x, y] != Sudoku.Enums.CellStatus.BlockedWithError) &&
 				(CellFormatting[x, y] != Sudoku.Enums.CellStatus.Solved) &&
-				gridMode == Sudoku.Enums.GridModes.NoGameMode || gridMode == Sudoku.Enums.GridModes.EditingMode;
+				gridMode == Sudoku.Enums.GridModes.EditingMode;
 		}
 		public bool UserCanChangeCell(Point ptCell)
 		{
