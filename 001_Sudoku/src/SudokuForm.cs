@@ -565,6 +565,10 @@ namespace Sudoku
 						this.sudokuMessage1.Message = MessagesEnum.CanNotPaste;
 					}
 				}
+				else
+				{
+					this.sudokuMessage1.Message = MessagesEnum.CanNotPaste;
+				}
 			}
 			else if ((mnu.Equals(this.mnuSave))) 
 			{			
@@ -587,7 +591,8 @@ namespace Sudoku
 			// only if a new grid was chosen or a file chosen to open (not cancel) or
 			// a valid grid was pasted from the clipboard, set to edit mode
 			if( (mnu.Equals(this.mnuLoadFromFile) && !s.Equals(string.Empty)) 
-				|| (mnu.Equals(this.mnuNew)) || (mnu.Equals(this.mnuLoadFromClipboard)) )
+				|| (mnu.Equals(this.mnuNew))
+				|| (mnu.Equals(this.mnuLoadFromClipboard) && this.sudokuMessage1.Message != MessagesEnum.CanNotPaste) )
 			{
 				this.sudokuMessage1.Message = MessagesEnum.None;
 				// switch back to edit mode
