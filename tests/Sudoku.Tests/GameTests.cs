@@ -184,7 +184,7 @@ namespace Sudoku.Tests
 						Clipboard.SetText(text);
 					d.Popup("mnuLoad");
 					Assert.False(d.Get<MenuItem>("mnuLoadFromClipboard").Enabled);
-					// the shortcut still reaches the command
+					// the command itself, as Ctrl+V reaches it before the submenu was first opened
 					d.Click("mnuLoadFromClipboard");
 					Assert.Equal(MessagesEnum.CanNotPaste, d.Strip.Message);
 					Assert.Equal(GridModes.NoGameMode, d.Grid.GridMode);
