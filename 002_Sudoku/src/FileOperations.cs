@@ -17,21 +17,23 @@ namespace Sudoku
 
 			if (strFilename.ToUpper().EndsWith("SFS"))
 			{
-				FileStream fstream = new FileStream(strFilename, FileMode.Open);
-				MemoryStream mstream = new MemoryStream((int)fstream.Length);
-				BinaryReader reader = new BinaryReader(fstream);
+				using (FileStream fstream = new FileStream(strFilename, FileMode.Open, FileAccess.Read))
+				{
+					MemoryStream mstream = new MemoryStream((int)fstream.Length);
+					BinaryReader reader = new BinaryReader(fstream);
 
-				byte [] buffer = reader.ReadBytes((int)fstream.Length);
+					byte [] buffer = reader.ReadBytes((int)fstream.Length);
 
-				mstream.Write(buffer, 0, (int)fstream.Length);
+					mstream.Write(buffer, 0, (int)fstream.Length);
 
-				SudokuConversion conv = new SudokuConversion();
+					SudokuConversion conv = new SudokuConversion();
 			
-				puzzle = conv.ConvertFromBinaryStream (mstream);
+					puzzle = conv.ConvertFromBinaryStream (mstream);
 
-				fstream.Close();
-				mstream.Close();
-				reader.Close();
+					fstream.Close();
+					mstream.Close();
+					reader.Close();
+				}
 			}
 			else
 			{
@@ -67,19 +69,20 @@ namespace Sudoku
 			MemoryStream mstream = new MemoryStream();
 			FileStream fstream = null;
 			
-			fstream = new FileStream (strFilename, mode);
+			using (fstream = new FileStream (strFilename, mode))
+			{
+				SudokuConversion conv = new SudokuConversion();
+				//	if this is an sfs file store the whole game, otherwise the grid as plain text
+				if (strFilename.ToUpper().EndsWith("SFS"))
+					mstream = conv.ConvertToBinaryStream(puzzle);
+				else
+					mstream = new MemoryStream(Encoding.ASCII.GetBytes(conv.GetPuzzleAsString(puzzle.Grid)));
+				mstream.WriteTo(fstream);
 
-			SudokuConversion conv = new SudokuConversion();
-			//	if this is an sfs file store the whole game, otherwise the grid as plain text
-			if (strFilename.ToUpper().EndsWith("SFS"))
-				mstream = conv.ConvertToBinaryStream(puzzle);
-			else
-				mstream = new MemoryStream(Encoding.ASCII.GetBytes(conv.GetPuzzleAsString(puzzle.Grid)));
-			mstream.WriteTo(fstream);
-
-			fstream.Flush();
-			fstream.Close();
-			fstream = null;
+				fstream.Flush();
+				fstream.Close();
+				fstream = null;
+			}
 		}
 	}
 }

@@ -51,6 +51,8 @@ namespace Sudoku
 			{
 				this.components.Dispose();
 			}
+			if (disposing && (this.font != null))
+				this.font.Dispose();
 			base.Dispose(disposing);
 		}
 		public void DrawGrid(Graphics oGraphics)
@@ -106,14 +108,16 @@ namespace Sudoku
 			SizeF sText = new SizeF();
 			Brush bForeground1 = null;
 			Font font2 = new Font(this.font.FontFamily, this.font.Size / 2);
+			Pen gridPen = new Pen(this.gridColor);
+			SolidBrush gridBrush = new SolidBrush(this.gridColor);
 			String strPuzzleValue = this.CellContents[pCell.X, pCell.Y].ToString();
 			String strSolutionValue = this.CellSolution[pCell.X, pCell.Y].ToString();
 			bool bShowsPuzzle = false;
 			//Get the rectangle structure that defines an specific cell
 			rCell = this.GetCellCoordinates(pCell.X, pCell.Y, true);
 			//Fill a the bounding and repaint the cell border
-			oGraphics.DrawRectangle(new Pen(this.gridColor), rCell);
-			oGraphics.FillRectangle(new SolidBrush(this.gridColor), rCell);
+			oGraphics.DrawRectangle(gridPen, rCell);
+			oGraphics.FillRectangle(gridBrush, rCell);
 			//Reset the cell rectangle
 			rCell = this.GetCellCoordinates(pCell.X, pCell.Y, false);
 			//Si no hay valor en el puzzle (CellContents[pCell.x,pCell.y]==0) pintamos valor en solución
@@ -155,6 +159,9 @@ namespace Sudoku
 					oGraphics.DrawString(strSolutionValue, font, bForeground1, rCell.Left + (rCell.Width - sText.Width) / 2, rCell.Top + (rCell.Height - sText.Height) / 2);
 				}
 			}
+			gridBrush.Dispose();
+			gridPen.Dispose();
+			font2.Dispose();
 		}
 		public Rectangle GetCellCoordinates(int x, int y, bool bFullRect)
 		{
@@ -192,6 +199,8 @@ namespace Sudoku
 			int pSize = 8;
 			SizeF sFont = new SizeF(0, 0);
 			Graphics graphics = CreateGraphics();
+			if (this.font != null)
+				this.font.Dispose();
 			//The +6 is the width of the 4 bold gridlines, and 8 is the width of the normal 4 gridlines
 			this.iCellWidth = (this.Width - 8 - 6) / 9;
 			this.iCellHeight = (this.Height - 8 - 6) / 9;
@@ -208,7 +217,8 @@ namespace Sudoku
 			}
 			graphics.Dispose();
 			graphics = null;
-			this.font = new System.Drawing.Font("Arial", pSize, System.Drawing.GraphicsUnit.Pixel);
+			// the last size measured did not fit and pSize is one past it
+			this.font = new System.Drawing.Font("Arial", pSize - 2, System.Drawing.GraphicsUnit.Pixel);
 		}
 		private void InitializeComponent()
 		{

@@ -94,9 +94,9 @@ namespace Sudoku
 		{
 			bool bCellFound = false;
 			int iRow = 0, iCol = 0;
-			for (iRow = 0; iRow < 8; iRow++)
+			for (iRow = 0; iRow < 9; iRow++)
 			{
-				for (iCol = 0; iCol < 8; iCol++)
+				for (iCol = 0; iCol < 9; iCol++)
 				{
 					bCellFound = this.UserCanChangeCell(iCol, iRow);
 					if (bCellFound)
@@ -105,8 +105,9 @@ namespace Sudoku
 				if (bCellFound)
 					break;
 			}
-			this.pActiveCell.X = iCol;
-			this.pActiveCell.Y = iRow;
+			// with no cell found the cursor stays on the last one
+			this.pActiveCell.X = Math.Min(iCol, 8);
+			this.pActiveCell.Y = Math.Min(iRow, 8);
 			Console.WriteLine("pActiveCell.X=" + this.pActiveCell.X.ToString() + "; pActiveCell.Y=" + this.pActiveCell.Y.ToString());
 			return bCellFound;
 		}
@@ -159,8 +160,9 @@ namespace Sudoku
 			}
 			set
 			{
+				int previousValue = this.ActiveCellValue;
 				this.CellContents[this.pActiveCell.X, this.pActiveCell.Y] = value;
-				this.OnGridEvent(new GridEventArgs(Sudoku.Enums.EventsEnum.CellValueChanged, pActiveCell.X, pActiveCell.Y, 0, 0, this.ActiveCellValue, value));
+				this.OnGridEvent(new GridEventArgs(Sudoku.Enums.EventsEnum.CellValueChanged, pActiveCell.X, pActiveCell.Y, 0, 0, previousValue, value));
 			}
 		}
 		public bool UserCanChangeCell(int x, int y)
@@ -253,7 +255,9 @@ namespace Sudoku
 				Rectangle rCelula;
 				oGraphics = this.CreateGraphics();
 				rCelula = this.GetCellCoordinates(this.GetActiveCell(), true);
-				oGraphics.DrawRectangle(new Pen(this.GridColor), rCelula);
+				Pen rp = new Pen(this.GridColor);
+				oGraphics.DrawRectangle(rp, rCelula);
+				rp.Dispose();
 				switch (e.KeyCode)
 				{
 					case Keys.Right:
@@ -344,9 +348,10 @@ namespace Sudoku
 		}
 		public void MarkCellAsHinted(int iValue)
 		{
+			int previousValue = this.ActiveCellValue;
 			this.CellContents[this.GetActiveCell().X, this.GetActiveCell().Y] = iValue;
 			this.CellFormatting[this.GetActiveCell().X, this.GetActiveCell().Y] = Sudoku.Enums.CellStatus.Solved;
-			this.OnGridEvent(new GridEventArgs(Sudoku.Enums.EventsEnum.CellHinted, this.GetActiveCell().X, this.GetActiveCell().Y, 0, 0, this.ActiveCellValue, iValue));
+			this.OnGridEvent(new GridEventArgs(Sudoku.Enums.EventsEnum.CellHinted, this.GetActiveCell().X, this.GetActiveCell().Y, 0, 0, previousValue, iValue));
 		}
 		/// <summary>
 		/// Comprueba que cada el valor de cada celula en el puzle (grid) es válido de acuerdo a las reglas del sudoku.

@@ -44,6 +44,7 @@ namespace Sudoku
 					catch (Exception)
 					{
 						previewMode = GridPreviewModes.ErrorReadingFile;
+						puzzle.PuzzleMode = Enums.PuzzleModes.Invalid;
 					}
 
 					if (puzzle != null)
@@ -55,6 +56,7 @@ namespace Sudoku
 						}
 						else
 						{
+							SetGrid(puzzle.Grid, puzzle.StatusGrid);
 							previewMode = GridPreviewModes.ErrorReadingFile;
 						}
 					}
@@ -99,6 +101,7 @@ namespace Sudoku
 			StringFormat format = new StringFormat();
 			format.Alignment = StringAlignment.Center;
 			format.LineAlignment = StringAlignment.Center;
+			Font textFont = new Font("Arial", 10, GraphicsUnit.Point);
 
 			
 			base.OnPaint (e);
@@ -106,16 +109,18 @@ namespace Sudoku
 			switch (previewMode)
 			{
 				case GridPreviewModes.ErrorReadingFile:
-					e.Graphics.DrawString("Problems reading file", new Font("Arial", 10, GraphicsUnit.Point), Brushes.Black, new Rectangle(0, 0, Width, Height), format);
+					e.Graphics.DrawString("Problems reading file", textFont, Brushes.Black, new Rectangle(0, 0, Width, Height), format);
 					break;
 	
 				case GridPreviewModes.UnrecognizedFile:
-					e.Graphics.DrawString("Select a Sudoku For Sure file", new Font("Arial", 10, GraphicsUnit.Point), Brushes.Black, new Rectangle(0, 0, Width, Height), format);
+					e.Graphics.DrawString("Select a Sudoku For Sure file", textFont, Brushes.Black, new Rectangle(0, 0, Width, Height), format);
 					break;
 
 				default:
 					break;
 			}
+			textFont.Dispose();
+			format.Dispose();
 
 		}
 		#endregion

@@ -47,6 +47,9 @@ namespace Sudoku.Tests
 				Assert.Equal(game.StartingGrid, saved.StartingGrid);
 				Assert.Equal(CellStatus.Normal, saved.StatusGrid[2, 0]);
 				Assert.Equal(CellStatus.Blocked, saved.StatusGrid[0, 0]);
+				// loading only reads: a game file that is open elsewhere for reading loads too
+				using (new FileStream(sfs, FileMode.Open, FileAccess.Read, FileShare.Read))
+					Assert.Equal(game.Grid, files.ReadPuzzleFromFile(sfs).Grid);
 
 				Assert.StartsWith("+---+", File.ReadAllText(txt));
 				PuzzleStruct text = files.ReadPuzzleFromFile(txt);

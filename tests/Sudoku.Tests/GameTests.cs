@@ -75,6 +75,18 @@ namespace Sudoku.Tests
 
 				d.Type(0, 0, Keys.D1);
 				Assert.Equal(5, d.Puzzle.Grid[0, 0]);
+
+				// the digit menu tells the value it replaces
+				int previous = -1;
+				d.Grid.GridEvent += (sender, e) => previous = e.PreviousValue;
+				d.Grid.SetActiveCell(2, 0, true);
+				d.Click("mnuNum4");
+				Assert.Equal(4, d.Puzzle.Grid[2, 0]);
+				Assert.Equal(5, previous);
+
+				// the cursor finds a blank in the last column
+				d.Paste(Solution.Substring(0, 8) + "." + Solution.Substring(9));
+				Assert.Equal(new Point(8, 0), d.Grid.GetActiveCell());
 			}
 		}
 
