@@ -535,10 +535,16 @@ namespace Sudoku
 				if (!s.Equals(string.Empty)) 
 				{
 					FileOperations FileFormats = new FileOperations();
-					puzzle = FileFormats.ReadPuzzleFromFile(s);
+					PuzzleStruct loaded = FileFormats.ReadPuzzleFromFile(s);
 
-					if( puzzle.PuzzleMode == PuzzleModes.Valid)
+					// an invalid file leaves the game as it was
+					if( loaded.PuzzleMode == PuzzleModes.Valid)
+					{
+						puzzle = loaded;
 						sudokuEnvironment.LastSavedGame = s;
+					}
+					else
+						s = string.Empty;
 				}
 			}
 			else if( mnu.Equals(this.mnuLoadFromClipboard) )
@@ -1081,13 +1087,15 @@ namespace Sudoku
 
 				SolvingStatus = GetPuzzleSolution();
 
-				if (SolvingStatus == SudokuSolver.SolvingStatusEnum.PuzzleUnsolvable)
+				if (SolvingStatus == SudokuSolver.SolvingStatusEnum.PuzzleUnsolvable
+					|| SolvingStatus == SudokuSolver.SolvingStatusEnum.NotSolved)
 				{
 					this.sudokuMessage1.Message = MessagesEnum.UnableToSolvePuzzle;
 				}
 				else if (SolvingStatus == SudokuSolver.SolvingStatusEnum.MultipleSolutions)
 				{
 					System.Console.WriteLine("Puzzle has more than 1 solution.");
+					this.sudokuMessage1.Message = MessagesEnum.UnableToSolvePuzzle;
 				}
 			}
 

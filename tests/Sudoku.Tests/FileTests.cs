@@ -76,6 +76,7 @@ namespace Sudoku.Tests
 			{
 				new FileOperations().SavePuzzleToFile(Path.Combine(folder, "game.sfs"), Game(d), FileMode.CreateNew);
 				File.WriteAllText(Path.Combine(folder, "broken.sfs"), "not a saved game");
+				Directory.CreateDirectory(Path.Combine(folder, "gone"));
 				Directory.CreateDirectory(Path.Combine(folder, "sub"));
 				string current = Directory.GetCurrentDirectory();
 				Directory.SetCurrentDirectory(folder);
@@ -83,14 +84,14 @@ namespace Sudoku.Tests
 				Panel pnl = new Panel();
 				SudokuPreview preview = new SudokuPreview();
 				pnl.Controls.Add(preview);
-				ComCtl.OpenFileDialog ofd = new ComCtl.OpenFileDialog("sfs", "", "Sudoku For Sure Files (*.sfs)\0*.sfs;\0\0", pnl, d.Form.Handle);
+				ComCtl.OpenFileDialog ofd = new ComCtl.OpenFileDialog("sfs", "", "Sudoku For Sure Files (*.sfs)\0*.sfs;\0All files (*.*)\0*.*\0\0", pnl, d.Form.Handle);
 				ofd.SelectionChanged += (ComCtl.OpenFileDialog.SelectionChangedHandler)Delegate.CreateDelegate(
 					typeof(ComCtl.OpenFileDialog.SelectionChangedHandler), d.Form, "ofd_SelectionChanged");
 				try
 				{
 					((Form)ofd).Show();
 					ListBox list = ofd.Controls.OfType<ListBox>().Single();
-					Assert.Equal(new object[] { "[..]", "[sub]", "broken.sfs", "game.sfs" }, list.Items.Cast<object>().ToArray());
+					Assert.Equal(new object[] { "[..]", "[gone]", "[sub]", "broken.sfs", "game.sfs" }, list.Items.Cast<object>().ToArray());
 					Assert.Equal(SudokuPreview.GridPreviewModes.UnrecognizedFile, preview.PreviewMode);
 
 					list.SelectedItem = "broken.sfs";
@@ -100,7 +101,22 @@ namespace Sudoku.Tests
 					list.SelectedItem = "game.sfs";
 					Assert.Equal(SudokuPreview.GridPreviewModes.PreviewingFile, preview.PreviewMode);
 
-					ofd.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+					// folders removed meanwhile are neither chosen as files nor listed
+					Button ok = ofd.Controls.OfType<Button>().Single(b => b.Text == "OK");
+					Directory.Delete(Path.Combine(folder, "gone"));
+					list.SelectedItem = "[gone]";
+					ok.PerformClick();
+					Assert.Null(ofd.ChosenFile);
+					list.SelectedItem = "[sub]";
+					ok.PerformClick();
+					Directory.Delete(Path.Combine(folder, "sub"));
+					ofd.Controls.OfType<ComboBox>().Single().SelectedIndex = 1;
+					Assert.Equal(new object[] { "[..]" }, list.Items.Cast<object>().ToArray());
+
+					list.SelectedItem = "[..]";
+					ok.PerformClick();
+					list.SelectedItem = "game.sfs";
+					ok.PerformClick();
 					Assert.Equal(Path.Combine(folder, "game.sfs"), ofd.ChosenFile);
 				}
 				finally

@@ -161,6 +161,12 @@ namespace Sudoku.Tests
 				d.Press(ButtonsEnum.Yes);
 				Assert.Equal(MessagesEnum.UnableToSolvePuzzle, d.Strip.Message);
 				Assert.Equal(GridModes.EditingMode, d.Grid.GridMode);
+
+				// nor one with several solutions
+				d.Paste("1" + new string('.', 80));
+				d.Click("mnuSolve");
+				d.Press(ButtonsEnum.Yes);
+				Assert.Equal(MessagesEnum.UnableToSolvePuzzle, d.Strip.Message);
 			}
 		}
 

@@ -104,26 +104,37 @@ namespace Sudoku.ComCtl
 			if (parent != null)
 				AddEntry("[..]", parent.FullName);
 
-			string[] folders = Directory.GetDirectories(folder);
-			Array.Sort(folders);
-			foreach (string dir in folders)
-				AddEntry("[" + Path.GetFileName(dir) + "]", dir);
-
-			List<string> files = new List<string>();
-			foreach (string pattern in filterPatterns[cboFilter.SelectedIndex].Split(';'))
+			try
 			{
-				if (pattern.Length > 0)
+				string[] folders = Directory.GetDirectories(folder);
+				Array.Sort(folders);
+				foreach (string dir in folders)
+					AddEntry("[" + Path.GetFileName(dir) + "]", dir);
+
+				List<string> files = new List<string>();
+				foreach (string pattern in filterPatterns[cboFilter.SelectedIndex].Split(';'))
 				{
-					foreach (string file in Directory.GetFiles(folder, pattern))
+					if (pattern.Length > 0)
 					{
-						if (!files.Contains(file))
-							files.Add(file);
+						foreach (string file in Directory.GetFiles(folder, pattern))
+						{
+							if (!files.Contains(file))
+								files.Add(file);
+						}
 					}
 				}
+				files.Sort();
+				foreach (string file in files)
+					AddEntry(Path.GetFileName(file), file);
 			}
-			files.Sort();
-			foreach (string file in files)
-				AddEntry(Path.GetFileName(file), file);
+			catch (UnauthorizedAccessException)
+			{
+				// a folder that can't be read shows only the way up
+			}
+			catch (IOException)
+			{
+				// and so does one removed meanwhile
+			}
 
 			// nothing is selected yet
 			OnSelectionChanged(folder);
@@ -166,7 +177,7 @@ namespace Sudoku.ComCtl
 				folder = path;
 				FillList();
 			}
-			else
+			else if (File.Exists(path))
 			{
 				chosenFile = path;
 				DialogResult = DialogResult.OK;

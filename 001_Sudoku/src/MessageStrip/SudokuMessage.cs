@@ -339,6 +339,10 @@ namespace Sudoku.MessageStrip {
 						MessageButtons[1].Shape.Height = 0;
 						break;
 					default:
+						// no buttons: none of the last message's stay active
+						MessageButtons[0].Type     = MessageButtons[1].Type     = ButtonsEnum.None;
+						MessageButtons[0].Shortcut = MessageButtons[1].Shortcut = Keys.NoName;
+						MessageButtons[0].Shape    = MessageButtons[1].Shape    = Rectangle.Empty;
 						break;
 				}
 			}
@@ -356,6 +360,9 @@ namespace Sudoku.MessageStrip {
 				MessageButtons[1].Shape.Height = 0;
 			}
 
+			if(img != null) img.Dispose();
+			if(imgbtn != null) imgbtn.Dispose();
+			if(imgnobtn != null) imgnobtn.Dispose();
 			g.Dispose();
 		}
 	
