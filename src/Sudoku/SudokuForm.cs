@@ -49,8 +49,8 @@ namespace Sudoku
 
 		private PuzzleStruct puzzle=null;				// puzzle as loaded in memory
 		private	SudokuGrid sudokuGrid1;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem mnuHelp;
+		private System.Windows.Forms.MenuItem mnuHelpSep1;
 		private Sudoku.ComCtl.Help SudokuHelp;
 		private System.Windows.Forms.MenuItem mnuHowToPlay;
 		private System.Windows.Forms.MenuItem mnuAbout;
@@ -128,9 +128,9 @@ namespace Sudoku
 			this.mnuGridSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuHint = new System.Windows.Forms.MenuItem();
 			this.mnuSolve = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuHelp = new System.Windows.Forms.MenuItem();
 			this.mnuHowToPlay = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.mnuHelpSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuAbout = new System.Windows.Forms.MenuItem();
 			this.mnuNumeros = new System.Windows.Forms.ContextMenu();
 			this.mnuClear = new System.Windows.Forms.MenuItem();
@@ -154,7 +154,7 @@ namespace Sudoku
 			this.mnuSudoku.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.mnuGame,
 																					  this.mnuGrid,
-																					  this.menuItem1});
+																					  this.mnuHelp});
 			// 
 			// mnuGame
 			// 
@@ -253,14 +253,14 @@ namespace Sudoku
 			this.mnuSolve.Text = "Solve";
 			this.mnuSolve.Click += new System.EventHandler(this.mnuGrid_Select);
 			// 
-			// menuItem1
+			// mnuHelp
 			// 
-			this.menuItem1.Index = 2;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.mnuHelp.Index = 2;
+			this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.mnuHowToPlay,
-																					  this.menuItem4,
+																					  this.mnuHelpSep1,
 																					  this.mnuAbout});
-			this.menuItem1.Text = "&Help";
+			this.mnuHelp.Text = "&Help";
 			// 
 			// mnuHowToPlay
 			// 
@@ -269,10 +269,10 @@ namespace Sudoku
 			this.mnuHowToPlay.Text = "How to play";
 			this.mnuHowToPlay.Click += new System.EventHandler(this.mnuHelp_Select);
 			// 
-			// menuItem4
+			// mnuHelpSep1
 			// 
-			this.menuItem4.Index = 1;
-			this.menuItem4.Text = "-";
+			this.mnuHelpSep1.Index = 1;
+			this.mnuHelpSep1.Text = "-";
 			// 
 			// mnuAbout
 			// 
@@ -509,11 +509,11 @@ namespace Sudoku
 				// make sure the puzzle was reset
                 this.puzzle.Reset();
 				// generate a new puzzle and store it in memory
-				SudokuGenerator SudokuGenerator=new SudokuGenerator();
+				SudokuGenerator generator=new SudokuGenerator();
 
 				try
 				{
-					SudokuGenerator.GeneratePuzzle(1);
+					generator.GeneratePuzzle(1);
 				}
 				catch(Exception ex)
 				{
@@ -522,9 +522,9 @@ namespace Sudoku
 					System.Console.WriteLine(ex.StackTrace);
 				}
 
-				puzzle.Grid = SudokuGenerator.GeneratedGrid;
-				puzzle.StartingGrid = SudokuGenerator.GeneratedGrid;
-				puzzle.SolutionGrid = SudokuGenerator.SolvedGrid;
+				puzzle.Grid = generator.GeneratedGrid;
+				puzzle.StartingGrid = generator.GeneratedGrid;
+				puzzle.SolutionGrid = generator.SolvedGrid;
 				puzzle.BlockCells();
 			}
 			else if ((mnu.Equals(this.mnuLoadFromFile))) 
@@ -534,8 +534,8 @@ namespace Sudoku
 
 				if (!s.Equals(string.Empty)) 
 				{
-					FileOperations FileFormats = new FileOperations();
-					PuzzleStruct loaded = FileFormats.ReadPuzzleFromFile(s);
+					FileOperations fileOperations = new FileOperations();
+					PuzzleStruct loaded = fileOperations.ReadPuzzleFromFile(s);
 
 					// an invalid file leaves the game as it was
 					if( loaded.PuzzleMode == PuzzleModes.Valid)
@@ -1042,11 +1042,11 @@ namespace Sudoku
 
 			if (!puzzle.HasSolution())
 			{
-				SudokuSolver SudokuSolver=new SudokuSolver();
+				SudokuSolver solver=new SudokuSolver();
 
 				try
 				{
-					SolvingStatus = SudokuSolver.SolvePuzzle(puzzle.StartingGrid);
+					SolvingStatus = solver.SolvePuzzle(puzzle.StartingGrid);
 				}
 				catch(Exception ex)
 				{
@@ -1057,7 +1057,7 @@ namespace Sudoku
 
 				if (SolvingStatus == SudokuSolver.SolvingStatusEnum.PuzzleSolved)
 				{ 
-					System.Array.Copy(SudokuSolver.Solution, puzzle.SolutionGrid, SudokuSolver.Solution.Length);
+					System.Array.Copy(solver.Solution, puzzle.SolutionGrid, solver.Solution.Length);
 				}
 				else
 				{
