@@ -67,9 +67,8 @@ namespace Sudoku
 		public void SavePuzzleToFile(string strFilename, PuzzleStruct puzzle, FileMode mode)
 		{
 			MemoryStream mstream = new MemoryStream();
-			FileStream fstream = null;
 			
-			using (fstream = new FileStream (strFilename, mode))
+			using (FileStream fstream = new FileStream (strFilename, mode))
 			{
 				SudokuConversion conv = new SudokuConversion();
 				//	if this is an sfs file store the whole game, otherwise the grid as plain text
@@ -81,7 +80,6 @@ namespace Sudoku
 
 				fstream.Flush();
 				fstream.Close();
-				fstream = null;
 			}
 		}
 	}

@@ -586,9 +586,9 @@ namespace Sudoku
 					FileInfo fi=new FileInfo(s);
 
 					if(fi.Exists) 
-						new FileOperations().SavePuzzleToFile(s, puzzle, (System.IO.FileMode)System.IO.FileMode.Truncate);
+						new FileOperations().SavePuzzleToFile(s, puzzle, System.IO.FileMode.Truncate);
 					else
-						new FileOperations().SavePuzzleToFile(s, puzzle, (System.IO.FileMode)System.IO.FileMode.CreateNew);
+						new FileOperations().SavePuzzleToFile(s, puzzle, System.IO.FileMode.CreateNew);
 
 					sudokuEnvironment.LastSavedGame = s;
 				}

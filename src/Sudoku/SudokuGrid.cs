@@ -426,8 +426,7 @@ namespace Sudoku
 					}
 					if (bUpdate)
 					{
-						Point p = new Point();
-						p = new Point(iRow, iCol);
+						Point p = new Point(iRow, iCol);
 						qModifiedCells.Enqueue(p);
 					}
 					bUpdate = false;

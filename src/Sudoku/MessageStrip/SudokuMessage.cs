@@ -396,7 +396,7 @@ namespace Sudoku.MessageStrip {
 			// Scan through the buttons
 			for(i = 0; i < MessageButtons.Length; i++) {
 				// Mouse button up within one of the buttons
-				if(MessageButtons[i].Shape.Contains((int) e.X, (int) e.Y)) {
+				if(MessageButtons[i].Shape.Contains(e.X, e.Y)) {
 					MessageEventArgs mea = new MessageEventArgs(this.Message, this.MessageButtons[i].Type);
 					OnMessageButtonClicked(mea);
 					return;
@@ -438,7 +438,7 @@ namespace Sudoku.MessageStrip {
 
 			// Scan through the buttons
 			for(i = 0; i < MessageButtons.Length; i++) {
-				isOnControl = isOnControl || MessageButtons[i].Shape.Contains((int) e.X, (int) e.Y);
+				isOnControl = isOnControl || MessageButtons[i].Shape.Contains(e.X, e.Y);
 			}
 
 			// Change between cursor types
