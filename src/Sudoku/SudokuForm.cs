@@ -975,7 +975,7 @@ namespace Sudoku
 		{
 			Sudoku.ComCtl.OpenFileDialog ofd=null;
 			const string szDialogFilter = "Sudoku For Sure Files (*.sfs)\0*.sfs;\0"
-				+ "Predefined puzzles (.txt, .ss or .sk files)\0*.txt;*.ss;*.sk\0"
+				+ "Predefined puzzles (.txt, .ss or .sdk files)\0*.txt;*.ss;*.sdk\0"
 				+ "All files (*.*)\0*.*\0\0";
 			string str=null; //Stores the complete file-path and filename
 
