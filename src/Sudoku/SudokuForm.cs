@@ -553,7 +553,7 @@ namespace Sudoku
 				if( System.Windows.Forms.Clipboard.ContainsText())
 				{
 					// get the data from the clipboard
-					str = System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text).ToString();
+					str = Convert.ToString(System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text));
 					int[,] iPuzzle=new int[9,9];
 
 					// attempt to convert it to a valid sudoku grid and if it succeeds
@@ -632,7 +632,7 @@ namespace Sudoku
 			if( System.Windows.Forms.Clipboard.ContainsText())
 			{
 				// get the data from the clipboard
-				clip = System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text).ToString();
+				clip = Convert.ToString(System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Text));
 
 				// try to convert from string to grid
 				this.mnuLoadFromClipboard.Enabled = new SudokuConversion().CanConvertFromString(clip);

@@ -194,12 +194,13 @@ namespace Sudoku.Tests
 		{
 			using (FormDriver d = new FormDriver())
 			{
-				foreach (string text in new string[] { null, "not a sudoku" })
+				// empty text, as another program can leave it, is read back as null data
+				foreach (string text in new string[] { null, "", "not a sudoku" })
 				{
 					if (text == null)
 						Clipboard.Clear();
 					else
-						Clipboard.SetText(text);
+						Clipboard.SetDataObject(new DataObject(DataFormats.Text, text));
 					d.Popup("mnuLoad");
 					Assert.False(d.Get<MenuItem>("mnuLoadFromClipboard").Enabled);
 					// the command itself, as Ctrl+V reaches it before the submenu was first opened
